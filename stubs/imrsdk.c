@@ -251,6 +251,8 @@ IMRResult IMR_IDERCloseSession(uint32_t id)
     return r;
 }
 
+/* The stand-in device takes every mode it is asked for, so *loopback already holds the mode in
+   force and is left as it is. */
 IMRResult IMR_SOLOpenTCPSessionEx(uint32_t id, TCPSessionParamsEx params, SOLTout touts,
                                   SOLLoopbackMode *loopback)
 {
@@ -262,7 +264,6 @@ IMRResult IMR_SOLOpenTCPSessionEx(uint32_t id, TCPSessionParamsEx params, SOLTou
     c->sol_open = 1;
     c->loopback = *loopback;
     c->incoming_len = 0;
-    *loopback = c->loopback;
     return IMR_SUCCESS;
 }
 
