@@ -275,7 +275,7 @@ namespace Intel.Management.Redirection
             [DllImport("imrsdk_x64.dll")]
             public static extern IMRResult IMR_GetErrorString(
                   IMRResult r,
-                  [MarshalAs(UnmanagedType.LPTStr)] StringBuilder str);
+                  [MarshalAs(UnmanagedType.LPStr)] StringBuilder str);
 
             [DllImport("imrsdk_x64.dll")]
             public static extern IMRResult IMR_SetOpt(

@@ -7,7 +7,6 @@
 #include <stdio.h>
 #include <stdlib.h>
 #include <string.h>
-#include <uchar.h>
 #include "imrsdk.h"
 
 enum { ANY, IDER, SOL };
@@ -307,15 +306,13 @@ IMRResult IMR_SOLReceiveText(uint32_t id, uint8_t *data, int *len)
     return IMR_SUCCESS;
 }
 
-/* Writes the text of r as UTF-16, the form the wrapper's LPTStr StringBuilder takes. */
-IMRResult IMR_GetErrorString(IMRResult r, char16_t *str)
+/* Writes the text of r as an ANSI string into the caller's buffer. */
+IMRResult IMR_GetErrorString(IMRResult r, char *str)
 {
-    const char *text;
     if (!sdk.initialized)
         return IMR_INVALID_STATE;
     if ((unsigned)r >= sizeof texts / sizeof texts[0])
         return IMR_FAILURE;
-    for (text = texts[r]; (*str++ = (unsigned char)*text) != 0; text++)
-        ;
+    strcpy(str, texts[r]);
     return IMR_SUCCESS;
 }
