@@ -622,16 +622,16 @@ namespace Intel.Management.Redirection
         {
             
             // A backslash is appended so that a drive such as "D:" is checked as the root path
-            // "D:\". Unknown (0) and NoRootDirectory both reject the drive before any native call
+            // "D:\". Unknown and NoRootDirectory both reject the drive before any native call
             // is made.
-            if(GetDriveType(drive0 + "\\") == 0 || GetDriveType(drive0 + "\\") == System.IO.DriveType.NoRootDirectory)
+            if(GetDriveType(drive0 + "\\") == System.IO.DriveType.Unknown || GetDriveType(drive0 + "\\") == System.IO.DriveType.NoRootDirectory)
             {
                 throw new ArgumentException(drive0 + " - Is an invalid Drive.");
             } 
             
             // The CD drive gets the same root-path check as drive0. Both drives must pass before
             // the session is opened.
-            if(GetDriveType(drive1 + "\\") == 0 || GetDriveType(drive1 + "\\") == System.IO.DriveType.NoRootDirectory)
+            if(GetDriveType(drive1 + "\\") == System.IO.DriveType.Unknown || GetDriveType(drive1 + "\\") == System.IO.DriveType.NoRootDirectory)
             {
                 throw new ArgumentException(drive1 + " - Is an invalid Drive.");
             }
