@@ -407,8 +407,7 @@ namespace Intel.Management.Redirection
         public IMRResult AddClient(ClientType clientType, string ip, out uint clientId)
         {
             // When the target's UUID is not known, Guid.Empty is passed in its place.
-            Guid guid = Guid.Empty;
-            return AddClient(clientType, ip, guid, out clientId);
+            return AddClient(clientType, ip, Guid.Empty, out clientId);
         }
 
 
@@ -1048,13 +1047,13 @@ namespace Intel.Management.Redirection
 
             if (IntPtr.Size == 8) // running as 64 bit
             {
-                // The status of the lookup itself replaces the result argument and is not
-                // returned, so only the text reaches the caller.
-                result = Sdk64Bit.IMR_GetErrorString(result, strBuild);
+                // The status of the lookup itself is not returned, so only the text reaches the
+                // caller.
+                Sdk64Bit.IMR_GetErrorString(result, strBuild);
             }
             else
             {
-                result = Sdk32Bit.IMR_GetErrorString(result, strBuild);
+                Sdk32Bit.IMR_GetErrorString(result, strBuild);
             }
 
             return strBuild.ToString();
