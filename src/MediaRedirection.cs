@@ -59,16 +59,16 @@ namespace Intel.Management.Redirection
             [DllImport("imrsdk.dll", CharSet = CharSet.Ansi)]
             public static extern IMRResult IMR_IDEROpenTCPSession(
                  uint client_id,
-                 ref Redirection.TCPSessionParams tcpParams,
-                   ref Redirection.IDERTout touts,
+                 ref TCPSessionParams tcpParams,
+                   ref IDERTout touts,
                    string drive0,
                    string drive1);
 
             [DllImport("imrsdk.dll")]
             public static extern IMRResult IMR_IDEROpenTCPSessionEx(
                  uint client_id,
-                 ref Redirection.TCPSessionParamsEx tcpParams,
-                   ref Redirection.IDERTout touts,
+                 ref TCPSessionParamsEx tcpParams,
+                   ref IDERTout touts,
                    string drive0,
                    string drive1);
 
@@ -190,16 +190,16 @@ namespace Intel.Management.Redirection
             [DllImport("imrsdk_x64.dll", CharSet = CharSet.Ansi)]
             public static extern IMRResult IMR_IDEROpenTCPSession(
                   uint client_id,
-                  ref Redirection.TCPSessionParams tcpParams,
-                  ref Redirection.IDERTout touts,
+                  ref TCPSessionParams tcpParams,
+                  ref IDERTout touts,
                   string drive0,
                   string drive1);
 
             [DllImport("imrsdk_x64.dll")]
             public static extern IMRResult IMR_IDEROpenTCPSessionEx(
                   uint client_id,
-                  ref Redirection.TCPSessionParamsEx tcpParams,
-                  ref Redirection.IDERTout touts,
+                  ref TCPSessionParamsEx tcpParams,
+                  ref IDERTout touts,
                   string drive0,
                   string drive1);
 
